@@ -65,7 +65,7 @@ public class UpgradesMenu : BaseMenu
                 upgrades[i].priceText.text = "MAX";
                 // At maximum level the price icon child is hidden; it is never reactivated here,
                 // even when another car is shown.
-                upgrades[i].priceText.GetComponentInChildren<Image>().gameObject.SetActive(false);
+                upgrades[i].priceText.GetComponentInChildren<Image>(true).gameObject.SetActive(false);
             }
         }
     }
@@ -92,7 +92,7 @@ public class UpgradesMenu : BaseMenu
                 else
                 {
                     upgrades[upgradeID].priceText.text = "MAX";
-                    upgrades[upgradeID].priceText.GetComponentInChildren<Image>().gameObject.SetActive(false);
+                    upgrades[upgradeID].priceText.GetComponentInChildren<Image>(true).gameObject.SetActive(false);
                 }
                 SoundController.Instance.PlaySound(SoundController.Instance.okSound);
             }
