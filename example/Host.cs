@@ -59,7 +59,7 @@ public static class Host
         {
             var button = levels.levelButtons[i] = Add<LevelButton>("Level" + i, levels.transform);
             button.gameObject.AddComponent<Image>().sprite = levels.enabledSprite;
-            button.numberText = Label("Level" + i + "Number", button.transform, (i + 1).ToString());
+            button.numberText = Label("Level" + i + "Number", button.transform, i == 0 ? "1" : "");
             button.priceText = Label("Level" + i + "Price", button.transform);
             button.priceText.gameObject.SetActive(i != 0);
         }
