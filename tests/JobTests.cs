@@ -57,12 +57,19 @@ public class JobTests
     }
 
     [Fact]
-    public void ExitQuitsAndRateAppOpensTheStorePage()
+    public void ExitQuits()
     {
         Load();
-        Play("MainMenu RateApp", "MainMenu Exit");
-        Assert.Contains("open URL: market://details?id=com.example.hills", log.ToString());
+        Play("MainMenu Exit");
         Assert.Contains("application quit", log.ToString());
+    }
+
+    [Fact]
+    public void RateAppOpensTheStorePage()
+    {
+        Load();
+        Play("MainMenu RateApp");
+        Assert.Contains("open URL: market://details?id=com.example.hills", log.ToString());
     }
 
     [Fact]
