@@ -88,8 +88,8 @@ public static class Host
         return item;
     }
 
-    /// <summary>A level (scene 1 and up); each is built alike. The ground's tops: 0 on x 0 to 12,
-    /// 1 on 12 to 22, a gap, then 0 on 26 to 40.</summary>
+    /// <summary>A level (scene 1 and up); each is built alike. The ground's tops: 0 on x 0 to 11,
+    /// 1 on 11 to 22, a gap, then 0 on 26 to 40.</summary>
     public static void Level(int index)
     {
         Add<CarController>("Car").transform.position = new Vector3(2, 1, 0);
@@ -97,8 +97,8 @@ public static class Host
         camera.transform.position = new Vector3(0, 0, -10);
         camera.gameObject.AddComponent<SmoothFollow2D>();
         Add<CarInput>("CarInput");
-        Ground("Ground0", 0, 12, 0);
-        Ground("Ground1", 12, 22, 1);
+        Ground("Ground0", 0, 11, 0);
+        Ground("Ground1", 11, 22, 1);
         Ground("Ground2", 26, 40, 0);
 
         var prefabs = Make("Prefabs", null, false).transform;

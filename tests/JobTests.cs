@@ -279,8 +279,8 @@ public class JobTests
         var fuelItems = Enumerable.Range(0, fuel.GetChild(1).childCount).Select(i => fuel.GetChild(1).GetChild(i).position);
         Assert.Equal(new[] { 4f, 10, 14, 18, 28, 32, 38 }, fuelItems.Select(p => p.x));
         var items = Engine.objects.Where(o => o.name.StartsWith("Fuel ") || o.name.StartsWith("Coin ")).Select(o => o.transform.position);
-        // The example's ground: top 0 on x 0 to 12, 1 on 12 to 22, a gap, 0 on 26 to 40.
-        Assert.All(items, p => Assert.Equal(p.x <= 12 ? 1 : p.x <= 22 ? 2 : p.x >= 26 && p.x <= 40 ? 1 : float.NaN, p.y));
+        // The example's ground: top 0 on x 0 to 11, 1 on 11 to 22, a gap, 0 on 26 to 40.
+        Assert.All(items, p => Assert.Equal(p.x <= 11 ? 1 : p.x <= 22 ? 2 : p.x >= 26 && p.x <= 40 ? 1 : float.NaN, p.y));
         Assert.Equal(0, Get("CoinMover").transform.position.x);
         Play("ComplexSpawner RemoveItems");
         Assert.Equal(("FuelMover", "CoinMover"), (fuel.GetChild(0).name, coins.GetChild(0).name));
