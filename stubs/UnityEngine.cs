@@ -50,8 +50,7 @@ public class Object
         Engine.objects.Remove(gameObject);
     }
 
-    public static T FindObjectOfType<T>() where T : Object =>
-        Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+    public static T FindObjectOfType<T>() where T : Component => Engine.Active<T>().FirstOrDefault();
 }
 
 public class GameObject : Object
@@ -199,7 +198,7 @@ public static class Physics2D
     public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
     {
         var hit = new RaycastHit2D();
-        foreach (var box in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<BoxCollider2D>()))
+        foreach (var box in Engine.Active<BoxCollider2D>())
         {
             Vector2 centre = box.transform.position;
             float enter = 0, leave = distance;
@@ -343,14 +342,14 @@ public static class Engine
     {
         Time.deltaTime = deltaTime;
         var waiting = routines.ToList();
-        foreach (var behaviour in Behaviours().Where(b => !b.started))
+        foreach (var behaviour in Active<MonoBehaviour>().Where(b => !b.started))
         {
             behaviour.started = true;
             if (Call(behaviour, "Start") is IEnumerator steps)
                 Resume(new Routine { owner = behaviour, steps = steps });
         }
         waiting.Where(r => !r.endOfFrame && Time.time >= r.at).ToList().ForEach(Resume);
-        foreach (var behaviour in Behaviours().Where(b => b.started))
+        foreach (var behaviour in Active<MonoBehaviour>().Where(b => b.started))
             Call(behaviour, "Update");
         routines.Where(r => r.endOfFrame).ToList().ForEach(Resume);
         Input.keysDown.Clear();
@@ -364,8 +363,9 @@ public static class Engine
         routines.Clear();
     }
 
-    static IEnumerable<MonoBehaviour> Behaviours() =>
-        objects.ToList().SelectMany(o => o.GetComponents<MonoBehaviour>()).Where(b => b && b.gameObject.activeInHierarchy);
+    // The components on active objects, each checked as it is reached.
+    internal static IEnumerable<T> Active<T>() where T : Component =>
+        objects.ToList().SelectMany(o => o.GetComponents<T>()).Where(c => c && c.gameObject.activeInHierarchy);
 
     static object Call(MonoBehaviour behaviour, string message) =>
         behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(behaviour, null);
