@@ -42,7 +42,8 @@ public class JobTests
     static bool Shown(string name) => Get(name).activeInHierarchy;
     static string Text(string name) => Get(name).GetComponent<Text>().text;
     static string Sprite(string name) => Get(name).GetComponent<Image>().sprite.name;
-    static bool Playing(string sound) => Get(sound).GetComponent<AudioSource>().isPlaying;
+    static AudioSource Sound(string name) => Get(name).GetComponent<AudioSource>();
+    static bool Playing(string sound) => Sound(sound).isPlaying;
     static int Pref(string key) => PlayerPrefs.GetInt(key);
 
     [Fact]
@@ -202,7 +203,7 @@ public class JobTests
     {
         Load(("Level1", 3), ("Coins", 77));
         Play("MainMenu Play", "LevelsMenu OnLevelSelect 1", "CarsMenu OnCarSelect");
-        var (ok, loading) = (Get("OkSound").GetComponent<AudioSource>(), Get("LoadingMenu"));
+        var (ok, loading) = (Sound("OkSound"), Get("LoadingMenu"));
         Host.Click("UpgradesMenu StartGame");
         Assert.True(ok.isPlaying && loading.activeSelf);
         Assert.Equal(77, Pref("AllScoreTemp"));
@@ -218,7 +219,7 @@ public class JobTests
         Assert.False(leftover);
         Assert.True(Playing("Music"));
         Play("SoundController SetMusicVolume 0.5");
-        Assert.Equal(0.5f, Get("Music").GetComponent<AudioSource>().volume);
+        Assert.Equal(0.5f, Sound("Music").volume);
     }
 
     [Fact]
