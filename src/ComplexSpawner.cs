@@ -67,7 +67,7 @@ public class ComplexSpawner : MonoBehaviour
 			if (hit.collider != null) {
 				GameObject obj;
 				if (script.Items.Length > 1) {
-					obj = Instantiate (script.Items [(int)Mathf.Floor (Random.Range (0, 2.1f))], new Vector2 (hit.point.x, hit.point.y + 1f), Quaternion.identity);
+					obj = Instantiate (script.Items [(int)Mathf.Floor (Random.Range (0, script.Items.Length - 0.9f))], new Vector2 (hit.point.x, hit.point.y + 1f), Quaternion.identity);
 				} else {
 					obj = Instantiate (script.Items [0], new Vector2 (hit.point.x, hit.point.y + 1f), Quaternion.identity);
 				}

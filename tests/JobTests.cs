@@ -286,6 +286,11 @@ public class JobTests
         Play("ComplexSpawner RemoveItems");
         Assert.Equal(("FuelMover", "CoinMover"), (fuel.GetChild(0).name, coins.GetChild(0).name));
         Assert.Equal((1, 1), (fuel.childCount, coins.childCount));
+        // Two prefabs: every draw picks one of them.
+        coins.GetComponent<ItemSpawner>().Items = new[] { Get("Coin1"), Get("Coin5") };
+        for (int i = 0; i < 20; i++)
+            Play("ComplexSpawner GenerateItems");
+        Assert.DoesNotContain("error:", log.ToString());
     }
 
     [Fact]
