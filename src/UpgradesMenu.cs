@@ -59,12 +59,12 @@ public class UpgradesMenu : BaseMenu
             {
                 int j = PlayerPrefs.GetInt(upgrades[i].name + currentCarID.ToString());
                 upgrades[i].priceText.text = upgrades[i].prices[j].ToString();
+                upgrades[i].priceText.GetComponentInChildren<Image>(true).gameObject.SetActive(true);
             }
             else
             {
                 upgrades[i].priceText.text = "MAX";
-                // At maximum level the price icon child is hidden; it is never reactivated here,
-                // even when another car is shown.
+                // At maximum level the price icon child is hidden; it shows again for a car below it.
                 upgrades[i].priceText.GetComponentInChildren<Image>(true).gameObject.SetActive(false);
             }
         }
