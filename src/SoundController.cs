@@ -48,8 +48,7 @@ public class SoundController : MonoBehaviour
 
     public void StopSound(AudioSource sound)
     {
-        if (soundEnabled)
-            sound.Stop();
+        sound.Stop();
     }
 
     public void SetMusicVolume(float v)

@@ -232,7 +232,7 @@ public class JobTests
         sounds.SetSoundEnabled();
         sounds.StopSound(sounds.okSound);
         sounds.PlayRandomSound(new[] { sounds.errorSound });
-        Assert.True(Playing("OkSound") && !Playing("ErrorSound"));
+        Assert.True(!Playing("OkSound") && !Playing("ErrorSound"));
         PlayerPrefs.SetInt("SFX", 3);
         sounds.SetSoundEnabled();
         sounds.PlayRandomSound(new[] { sounds.errorSound });
