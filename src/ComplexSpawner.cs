@@ -8,8 +8,8 @@ public class ComplexSpawner : MonoBehaviour
 	public GameObject CoinSpawner;
 	public GameObject FuelSpawner;
 
-	private int rand1;
-	private int rand2;
+	private int stepInSet;
+	private int setLength;
 	private int id;
 
 	void Start ()
@@ -41,17 +41,17 @@ public class ComplexSpawner : MonoBehaviour
 		Vector3 defPos = script.mover.transform.position;
 
 		for (int x = 0; x < script.distance; x++) {
-			// rand1 and id are fields, so the gap pattern and name numbering carry across calls.
-			// With rand2 = 3, the gaps go small, small, big, small, small, small, big.
-			rand1++;
-			rand2 = (int)Mathf.Floor (script.itemsDurationOnEachSet);
+			// stepInSet and id are fields, so the gap pattern and name numbering carry across calls.
+			// With setLength = 3, the gaps go small, small, big, small, small, small, big.
+			stepInSet++;
+			setLength = (int)Mathf.Floor (script.itemsDurationOnEachSet);
 			if (randomizeCount)
-				rand2 = Random.Range (1, 4);
+				setLength = Random.Range (1, 4);
 
-			if (rand1 >= rand2 + 1)
-				rand1 = 0;
+			if (stepInSet >= setLength + 1)
+				stepInSet = 0;
 
-			if (rand1 >= rand2) {
+			if (stepInSet >= setLength) {
 				if (randomizeDist)
 					script.mover.transform.Translate (Vector3.right * Random.Range (script.betweenEachItemSet - 0.5f, script.betweenEachItemSet + 2f));
 				else
