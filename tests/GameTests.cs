@@ -8,12 +8,12 @@ using Xunit;
 // The stand-ins hold static state.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs of ../shared/JOBS.md, run through the example host's scenes and clicks.</summary>
-public class JobTests
+/// <summary>The game's menus and level parts, run through the example host's scenes and clicks.</summary>
+public class GameTests
 {
     readonly StringWriter log = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Engine.Clear();
         PlayerPrefs.DeleteAll();
